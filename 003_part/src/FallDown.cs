@@ -588,9 +588,10 @@ public class FallDown : PhysicsGame
             case "maali":
                 MessageDisplay.Add("Pääsit tämän kentän loppuun, hyvä!");
                 kenttanro++;
-                // This rebuilds the level from the next layout. Every kenttanro above 1 yields
-                // Kentta2.
+                // This rebuilds the level from the next layout and starts it, as AloitaPeliAlusta
+                // does. Every kenttanro above 1 yields Kentta2.
                 AlustaSeuraavaKentta();
+                AloitaKenttaAlusta();
                 break;
         }
         // Plus-point items store their point value in Tag as a boxed int, so the tag itself is the

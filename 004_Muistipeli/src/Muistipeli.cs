@@ -239,6 +239,7 @@ namespace Muistipeli
                 Mouse.ListenOn(valikon, MouseButton.Left, ButtonState.Pressed, MaaraValittu, null, valikon, montakoKuvaaSarjassa);
                 i++;
             }
+            TouchPanel.Listen(ButtonState.Pressed, MaaraValittu, null, montakoKuvaaSarjassa);
 
             // Ohjaimet, eli lopetuksen voi valita
 
@@ -509,6 +510,7 @@ namespace Muistipeli
 
             // Välilyöntinäppäin - kääntää kortin
             Keyboard.Listen(Key.Space, ButtonState.Pressed, KaannaKortti, null);
+            TouchPanel.Listen(ButtonState.Pressed, KortinValinta, null);
 
             // Escape - lopettaa tai takaisin menu-tilaan
             Keyboard.Listen(Key.Escape, ButtonState.Pressed, Valikko, null);

@@ -136,7 +136,7 @@ public class Taito : PhysicsGame
 	
 	// Запуск игры.
 	
-	private void AloitaPeli(WP7.Touch kosketus = null)
+	private void AloitaPeli(Touch kosketus = null)
 	{
 		// ClearAll removes the previous level's objects and handlers, which is why the controls,
 		// top bar, map, player and borders are all rebuilt on every start and restart.
@@ -201,7 +201,7 @@ public class Taito : PhysicsGame
 	}
 	
 	// Прыжок по касанию экрана.
-	private void Hyppaa(WP7.Touch kosketus)
+	private void Hyppaa(Touch kosketus)
 	{
 		// This is the jump force against a gravity of minus 800, set in LuoKentta.
 		hahmo.Jump(900);

@@ -1,0 +1,58 @@
+using System.Linq;
+using Xunit;
+
+namespace Pelit.Tests
+{
+    /// <summary>002_part, the piano.</summary>
+    public class PianoTests
+    {
+        [Fact]
+        public void StartShowsTheKeysAcrossTheLevel()
+        {
+            using GameRun piano = new GameRun("002_part");
+            var keys = piano.Show().Where(o => o.Class == "Kosketin").ToList();
+
+            Assert.Equal(21, keys.Count(k => k.Color == "White"));
+            Assert.Equal(15, keys.Count(k => k.Color == "Black"));
+            Assert.Equal(-209, keys.Min(k => k.X));
+            Assert.Equal(211, keys.Max(k => k.X));
+        }
+
+        [Fact]
+        public void KeysPlayTheirOctaveAndTurnGreyForAMoment()
+        {
+            using GameRun piano = new GameRun("002_part");
+            piano.Send("key Z");
+            Assert.Equal("Gray", piano.Show().First(o => o.X == -209).Color);
+            piano.Send("wait 0.5", "key D3", "key F12");
+            Assert.Equal("White", piano.Show().First(o => o.X == -209).Color);
+
+            Assert.Equal("sound: piano2 pitch 0", piano.Printed[0]);
+            Assert.Equal("sound: piano3 pitch 0.25", piano.Printed[1]);
+            Assert.Equal(12, piano.Printed.Count(line => line.StartsWith("sound: piano4 pitch ")));
+        }
+
+        [Fact]
+        public void AClickOnTheBackOfAWhiteKeyPlaysOnlyTheBlackKeyOverIt()
+        {
+            using GameRun piano = new GameRun("002_part");
+            // World (-202, 30): the back of white key 0, under black key 0; then the front of key 1.
+            piano.Send("click -472 70", "touch -440 -70");
+            var keys = piano.Show();
+
+            Assert.Equal(new[] { "sound: piano2 pitch 0.08", "sound: piano2 pitch 0.17" }, piano.Printed);
+            Assert.Equal("White", keys.First(o => o.X == -209).Color);
+            Assert.Equal("Gray", keys.First(o => o.X == -198.5).Color);
+        }
+
+        [Fact]
+        public void F1ShowsTheControlsAndEscapeQuits()
+        {
+            using GameRun piano = new GameRun("002_part");
+            piano.Send("key F1", "key Escape");
+
+            Assert.True(piano.EndsBeforeShow());
+            Assert.Equal(new[] { "help: F1: Näytä ohjeet", "help: Escape: Poistu pelistä" }, piano.Printed);
+        }
+    }
+}
