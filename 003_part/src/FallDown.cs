@@ -300,10 +300,11 @@ public class FallDown : PhysicsGame
     /// </summary>
     private void AlustaSeuraavaKentta()
     {
-        // ClearAll removes every object and control, so the ball, borders, platforms and
-        // background must all be recreated here. The items are not created here;
-        // AloitaKenttaAlusta creates them afterwards.
+        // ClearAll removes every object, widget and control, so the ball, borders, platforms and
+        // background must all be recreated here, and the score display added again. The items are
+        // not created here; AloitaKenttaAlusta creates them afterwards.
         ClearAll();
+        this.Add(pisteNaytto);
         MessageDisplay.TextColor = Color.White;
         string[] kentta = NykyinenKentta();
         // Each character is one 25-wide cell, and each row is 70 units of height. Kentta1 is

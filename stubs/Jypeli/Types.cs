@@ -38,9 +38,9 @@ namespace Jypeli
         public static readonly Angle Zero = new Angle();
         public static readonly Angle StraightAngle = FromRadians(Math.PI);
 
-        public double Radians { get; private set; }
+        internal double Radians { get; private set; }
 
-        public static Angle FromRadians(double radians) => new Angle { Radians = radians };
+        internal static Angle FromRadians(double radians) => new Angle { Radians = radians };
 
         public static Angle operator +(Angle a, Angle b) => FromRadians(a.Radians + b.Radians);
     }

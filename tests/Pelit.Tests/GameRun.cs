@@ -11,10 +11,10 @@ using Xunit;
 namespace Pelit.Tests
 {
     /// <summary>One line of `show`: an object or a widget.</summary>
-    public record Shown(string Class, string Tag, double X, double Y, double ScreenX, double ScreenY, double Width, double Height, string Color, string Image, string Text)
+    public record Shown(string Class, string Tag, double X, double Y, double ScreenX, double ScreenY, double Width, double Height, double Angle, string Color, string Image, string Text)
     {
         static readonly Regex Line = new Regex(
-            @"^\s*(\w+) tag ""(.*?)"" (?:world \((\S+), (\S+)\) )?screen \((\S+), (\S+)\) size (\S+) x (\S+)(?: angle \S+)? color (.+?)(?: image (\S+))?(?: text ""(.*)"")?$");
+            @"^\s*(\w+) tag ""(.*?)"" (?:world \((\S+), (\S+)\) )?screen \((\S+), (\S+)\) size (\S+) x (\S+)(?: angle (\S+))? color (.+?)(?: image (\S+))?(?: text ""(.*)"")?$");
 
         public static Shown Parse(string line)
         {
@@ -23,7 +23,7 @@ namespace Pelit.Tests
             double N(int group) => double.Parse(m.Groups[group].Value, CultureInfo.InvariantCulture);
             bool world = m.Groups[3].Success;
             return new Shown(m.Groups[1].Value, m.Groups[2].Value, world ? N(3) : N(5), world ? N(4) : N(6), N(5), N(6), N(7), N(8),
-                m.Groups[9].Value, m.Groups[10].Success ? m.Groups[10].Value : null, m.Groups[11].Success ? m.Groups[11].Value : null);
+                m.Groups[9].Success ? N(9) : 0, m.Groups[10].Value, m.Groups[11].Success ? m.Groups[11].Value : null, m.Groups[12].Success ? m.Groups[12].Value : null);
         }
     }
 
@@ -82,8 +82,8 @@ namespace Pelit.Tests
             Send("show");
             string line;
             while (!(line = Next()).StartsWith("camera: ")) Printed.Add(line);
-            List<Shown> shown = new List<Shown> { new Shown("Camera", "", 0, 0, 0, 0, 0, 0, "", null, line) };
-            shown.Add(new Shown("Level", "", 0, 0, 0, 0, 0, 0, "", null, Next()));
+            List<Shown> shown = new List<Shown> { new Shown("Camera", "", 0, 0, 0, 0, 0, 0, 0, "", null, line) };
+            shown.Add(new Shown("Level", "", 0, 0, 0, 0, 0, 0, 0, "", null, Next()));
             while ((line = Next()) != "") shown.Add(Shown.Parse(line));
             return shown;
         }

@@ -1,3 +1,5 @@
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -6,6 +8,25 @@ namespace Pelit.Tests
     /// <summary>005_part, HardMode.</summary>
     public class HardModeTests
     {
+        /// <summary>
+        /// Tilts the rising character, frame by frame, into a column free in the next two rows of
+        /// blocks above it, until the first level is completed.
+        /// </summary>
+        static void SteerToTheTop(GameRun hardMode)
+        {
+            for (int step = 0; step < 400; step++)
+            {
+                var shown = hardMode.Show();
+                if (shown.Any(o => o.Text == "You completed level.")) return;
+                Shown hahmo = shown.Single(o => o.Tag == "hahmo");
+                var rows = shown.Where(o => o.Tag == "nelio" && o.Y > hahmo.Y - 50).GroupBy(o => o.Y).OrderBy(row => row.Key).Take(2).ToList();
+                var columns = Enumerable.Range(0, 10).Select(c => -450 + 100.0 * c).OrderBy(x => System.Math.Abs(x - hahmo.X));
+                double target = columns.FirstOrDefault(x => rows.All(row => row.All(block => block.X != x)), columns.First(x => rows[0].All(block => block.X != x)));
+                if (target != hahmo.X) hardMode.Send("tilt " + (target / 500).ToString(CultureInfo.InvariantCulture) + " 0");
+            }
+            Assert.Fail("the level was not completed");
+        }
+
         [Fact]
         public void StartScreenThenATouchStartsTheLevel()
         {
@@ -19,6 +40,54 @@ namespace Pelit.Tests
             Assert.Contains("size 1000 x 3200", level[1].Text);
             Assert.Contains(level, o => o.Class == "PlatformCharacter");
             Assert.Equal(65, level.Count(o => o.Tag == "nelio"));
+        }
+
+        [Fact]
+        public void TheCharacterRisesTheTiltSetsItsXABlockCostsALifeAndTheTopCompletesTheLevel()
+        {
+            using GameRun hardMode = new GameRun("005_part");
+            hardMode.Send("touch 0 0", "tilt 0.1 0", "wait 0.5");
+            Shown hahmo = hardMode.Show().Single(o => o.Tag == "hahmo");
+            Assert.Equal(50, hahmo.X);
+            Assert.True(hahmo.Y > -1450);
+
+            hardMode.Send("tilt -0.9 0", "wait 1");
+            Assert.DoesNotContain(hardMode.Show(), o => o.Tag == "hahmo");
+            hardMode.Send("touch 0 0");
+            SteerToTheTop(hardMode);
+            hardMode.Send("touch 0 0");
+            Assert.Contains("size 1100 x 3200", hardMode.Show()[1].Text);
+        }
+
+        [Fact]
+        public void AtZeroLivesTheHighScoreWindowShowsTheLevelAndTheListIsStored()
+        {
+            using GameRun hardMode = new GameRun("005_part");
+            hardMode.Send("touch 0 0");
+            SteerToTheTop(hardMode);
+            // The completed level gave five lives more: ten blocks are hit before the game ends.
+            for (int life = 0; life < 9; life++) hardMode.Send("touch 0 0", "wait 1");
+            hardMode.Show();
+            Assert.DoesNotContain(hardMode.Printed, line => line.StartsWith("window: "));
+
+            hardMode.Send("touch 0 0", "wait 1");
+            hardMode.Show();
+            Assert.Contains("window: Congratulations, you reach level 1! Enter your name:", hardMode.Printed);
+            hardMode.Send("type Maija", "ok");
+            Assert.Contains(hardMode.Show(), o => o.Tag == "hahmo");
+            Assert.Contains("window: 1. Maija 1", hardMode.Printed);
+            Assert.Contains("Maija", File.ReadAllText(Path.Combine(hardMode.DataHome, "HardMode", "pisteet.xml")));
+        }
+
+        [Fact]
+        public void BackOrEscapeAsksWhetherToQuitAndContinueStartsOver()
+        {
+            using GameRun hardMode = new GameRun("005_part");
+            hardMode.Send("touch 0 0", "back", "no", "key Escape", "no", "resume");
+            Assert.Equal("Click screen to start...", hardMode.Show().Last().Text);
+            Assert.Equal(new[] { "window: Quit the game?", "window: Quit the game?" }, hardMode.Printed);
+            hardMode.Send("key Escape", "ok");
+            Assert.True(hardMode.EndsBeforeShow());
         }
     }
 }
