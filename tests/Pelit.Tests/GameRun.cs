@@ -43,9 +43,11 @@ namespace Pelit.Tests
         public readonly List<string> Printed = new List<string>();
 
         public readonly string DataHome;
+        readonly bool ownsDataHome;
 
         public GameRun(string game, string dataHome = null)
         {
+            ownsDataHome = dataHome == null;
             DataHome = dataHome ?? Directory.CreateTempSubdirectory("pelit-").FullName;
             string project = Path.Combine(Root, game);
             ProcessStartInfo start = new ProcessStartInfo("dotnet", Path.Combine(project, "bin", Configuration, "net10.0", game + ".dll"))
@@ -117,7 +119,9 @@ namespace Pelit.Tests
         public void Dispose()
         {
             if (!process.HasExited) process.Kill();
+            process.WaitForExit();
             process.Dispose();
+            if (ownsDataHome) Directory.Delete(DataHome, true);
         }
     }
 }
