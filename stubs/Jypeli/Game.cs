@@ -76,27 +76,15 @@ namespace Jypeli
             string argument = words.Length > 1 ? words[1].Trim() : "";
             switch (words[0])
             {
-                case "key":
-                    Keyboard.Hold(Enum.Parse<Key>(argument), true);
-                    Frame();
-                    Keyboard.Hold(Enum.Parse<Key>(argument), false);
-                    break;
+                case "key": Tap(down => Keyboard.Hold(Enum.Parse<Key>(argument), down)); break;
                 case "hold": Keyboard.Hold(Enum.Parse<Key>(argument), true); break;
                 case "release": Keyboard.Hold(Enum.Parse<Key>(argument), false); break;
                 case "wait":
                     for (int i = 1; i < Math.Round(double.Parse(argument, CultureInfo.InvariantCulture) * 60); i++) Frame();
                     break;
-                case "click":
-                    Mouse.Press(Point(argument), true);
-                    Frame();
-                    Mouse.Press(Point(argument), false);
-                    break;
+                case "click": Tap(down => Mouse.Press(Point(argument), down)); break;
                 case "move": Mouse.Move(Point(argument)); break;
-                case "touch":
-                    TouchPanel.Press(Point(argument), true);
-                    Frame();
-                    TouchPanel.Press(Point(argument), false);
-                    break;
+                case "touch": Tap(down => TouchPanel.Press(Point(argument), down)); break;
                 case "tilt": Accelerometer.Tilt(Point(argument)); break;
                 case "back": PhoneBackButton.Press(); break;
                 case "type": if (TopWindow != null) TopWindow.Typed = argument; break;
@@ -108,6 +96,14 @@ namespace Jypeli
                 default: Console.Error.WriteLine("unknown command: " + line); break;
             }
             Frame();
+        }
+
+        /// <summary>Presses for one frame and lets go, so Released listeners fire in the next.</summary>
+        void Tap(Action<bool> press)
+        {
+            press(true);
+            Frame();
+            press(false);
         }
 
         static Vector Point(string text)
@@ -149,7 +145,7 @@ namespace Jypeli
 
         internal virtual void StepPhysics(double seconds) { }
 
-        internal IEnumerable<T> Shown<T>() => objects.OfType<T>().ToArray();
+        internal T[] Shown<T>() => objects.OfType<T>().ToArray();
 
         public void Add(GameObject obj) => Add(obj, 0);
 

@@ -34,17 +34,17 @@ namespace Jypeli
 
         internal override void StepPhysics(double seconds)
         {
-            List<PhysicsObject> bodies = Shown<PhysicsObject>().ToList();
+            PhysicsObject[] bodies = Shown<PhysicsObject>();
             foreach (PhysicsObject body in bodies)
                 if (!body.IsStatic) body.Move(Gravity, seconds);
 
             HashSet<(int, int)> touching = new HashSet<(int, int)>();
             List<(PhysicsObject, PhysicsObject)> begun = new List<(PhysicsObject, PhysicsObject)>();
-            for (int i = 0; i < bodies.Count; i++)
+            for (int i = 0; i < bodies.Length; i++)
             {
                 PhysicsObject a = bodies[i];
                 if (a.IsStatic) continue;
-                for (int j = 0; j < bodies.Count; j++)
+                for (int j = 0; j < bodies.Length; j++)
                 {
                     PhysicsObject b = bodies[j];
                     if (j == i || (!b.IsStatic && j < i) || !a.Overlaps(b)) continue;
