@@ -34,7 +34,7 @@ public class Peli : Jypeli.Game
 
         // The width fits 21 white keys side by side, at 20 wide with a gap of 1 between
         // neighbours.
-        Level.Width = 438;
+        Level.Width = 440;
         Level.Height = ValkoisenKorkeus;
         Camera.ZoomToLevel();
 

@@ -300,11 +300,13 @@ public class FallDown : PhysicsGame
     /// </summary>
     private void AlustaSeuraavaKentta()
     {
-        // ClearAll removes every object, widget and control, so the ball, borders, platforms and
-        // background must all be recreated here, and the score display added again. The items are
-        // not created here; AloitaKenttaAlusta creates them afterwards.
+        // ClearAll removes every object, widget and control and stops every timer, so the ball,
+        // borders, platforms and background must all be recreated here, and the score display
+        // added and its timer started again. The items are not created here; AloitaKenttaAlusta
+        // creates them afterwards.
         ClearAll();
         this.Add(pisteNaytto);
+        pistelaskuriAjastin.Start();
         MessageDisplay.TextColor = Color.White;
         string[] kentta = NykyinenKentta();
         // Each character is one 25-wide cell, and each row is 70 units of height. Kentta1 is
@@ -581,9 +583,8 @@ public class FallDown : PhysicsGame
                 pallo.Mass = pallo.Mass / 2;
                 kohde.Destroy();
                 Phone.Vibrate(150);
-                // After 5 seconds the mass is doubled back. If the level was reset in the
-                // meantime, AloitaKenttaAlusta has already set the mass to PallonMassa, and this
-                // still doubles it.
+                // After 5 seconds the mass is doubled back. A new game or the next level goes
+                // through ClearAll, which stops this timer, so it never doubles a new ball's mass.
                 Timer.SingleShot(5, PalautaMassaJaVari);
                 break;
             case "maali":

@@ -215,16 +215,19 @@ namespace Muistipeli
 
             // Bitmapin leveys ja korkeus, scaleroo?
             GameObject vahan = new GameObject(512, 128);
+            vahan.Image = vahanImage;
             vahan.Tag = "4";
             valikonKohdat.Add(vahan);
 
             // Scaleroon korkeuden ja leveyden olevan KYTKETTY (proportional on!)
             GameObject sopivasti = new GameObject(512, 128);
+            sopivasti.Image = sopivastiImage;
             sopivasti.Tag = "2";
             valikonKohdat.Add(sopivasti);
 
             // Scaleroon korkeuden ja leveyden olevan KYTKETTY (proportional on!)
             GameObject paljon = new GameObject(512, 128);
+            paljon.Image = paljonImage;
             paljon.Tag = "1";
             valikonKohdat.Add(paljon);
 

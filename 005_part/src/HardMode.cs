@@ -346,7 +346,13 @@ public class HardMode : PhysicsGame
         ClearAll();
         this.Level.BackgroundColor = Color.Black;
 
-        LuoKentta();
+        // Past the last map LuoKentta opens the high-score window and the game ends there: no
+        // level runs behind it, and only the controls are set again.
+        if (!LuoKentta())
+        {
+            LuoKontrollit();
+            return;
+        }
         LuoReunat();
         LuoHahmo();
         LuoKontrollit();
@@ -390,20 +396,21 @@ public class HardMode : PhysicsGame
         aloitusRuutu.Add(new Label("Press screen to continue."));
 
         TouchPanel.Listen(ButtonState.Pressed, AloitaPeli, null);      
+        PhoneBackButton.Listen(ConfirmExit, "Lopeta peli");
+        Keyboard.Listen(Key.Escape, ButtonState.Pressed, ConfirmExit, "Lopeta peli");
     }
 
-    void LuoKentta()
+    bool LuoKentta()
     {
         // Positive Y pulls the character up; together with the Push in Update this is what drives
         // it toward the top border.
         Gravity = new Vector(0, 550);  
 
-		// Running past the last layout ends the game instead of indexing out of range; LuoReunat,
-		// LuoHahmo and the rest still run after this return.
+		// Running past the last layout ends the game instead of indexing out of range.
 		if (tasoNr >= tasoLista.Length)
 		{
 			PeliLoppu();
-			return;
+			return false;
 		}
 
 		string[] testisolut = tasoLista[tasoNr];
@@ -416,6 +423,7 @@ public class HardMode : PhysicsGame
 		// Tile size must match LuoNelio's 100x50 so neighbouring blocks touch without overlap; a
 		// 10-column row is then 1000 units wide.
 		ruudukko.Insert(100, 50);
+        return true;
     }
 
     void LuoReunat()

@@ -150,7 +150,7 @@ public class Taito : PhysicsGame
 		LuoKontrollit();
 
 		Ylareuna();
-		LuoKentta();
+		if (!LuoKentta()) return;
 		LuoPelaaja();
 		LuoReunat();
 
@@ -209,18 +209,20 @@ public class Taito : PhysicsGame
 	
 	// Создание уровней для прохождения.
 	
-	private void LuoKentta()
+	private bool LuoKentta()
 	{
 		// Гравитация
 		Gravity = new Vector(0, -800);
 
 		// Reaching one past the last map means every level was cleared, so the high-score window
-		// is shown instead of building a map. Each level passed adds one to tasoNr, so clearing
-		// all five levels reports 5 to the score list.
+		// is shown instead of building a map, and AloitaPeli makes no runner: only the window's
+		// touch is left to restart. Each level passed adds one to tasoNr, so clearing all five
+		// levels reports 5 to the score list.
 		if (tasoNr >= tasoLista.Length)
 		{
+			TouchPanel.Clear();
 			Lopetus();
-			return;
+			return false;
 		}
 
 		string[] taso = tasoLista[tasoNr];
@@ -235,6 +237,7 @@ public class Taito : PhysicsGame
 		// Each map character becomes a 50 by 35 tile. A line map cell is 100 wide, so neighbouring
 		// line tiles overlap and make a continuous floor.
 		ruudukko.Insert(50, 35);  // точка вывода карты на экран
+		return true;
 	}
 	
 	// Окно для отображения рекордов.

@@ -36,6 +36,7 @@ namespace Jypeli.Controls
         internal string Help;
         internal Action<object> Handler;
         internal bool Removed;
+        internal bool Disabled;
     }
 
     public abstract class Controller
@@ -53,11 +54,18 @@ namespace Jypeli.Controls
             Listeners.Clear();
         }
 
+        /// <summary>Disables or enables the listeners registered now that match; later ones are not touched.</summary>
+        internal void SetDisabled(Func<Listener, bool> matches, bool disabled)
+        {
+            foreach (Listener listener in Listeners)
+                if (matches(listener)) listener.Disabled = disabled;
+        }
+
         /// <summary>Calls every listener that matches; one removed by an earlier handler is skipped.</summary>
         internal void Fire(Func<Listener, bool> matches, object argument)
         {
             foreach (Listener listener in Listeners.ToArray())
-                if (!listener.Removed && matches(listener))
+                if (!listener.Removed && !listener.Disabled && matches(listener))
                     listener.Handler(argument);
         }
 
@@ -76,7 +84,6 @@ namespace Jypeli.Controls
     public class Keyboard : Controller
     {
         readonly HashSet<Key> down = new HashSet<Key>();
-        readonly HashSet<Key> disabled = new HashSet<Key>();
         HashSet<Key> wasDown = new HashSet<Key>();
 
         public void Listen(Key key, ButtonState state, Action handler, string help) => Add(key, state, help, _ => handler());
@@ -88,9 +95,9 @@ namespace Jypeli.Controls
             Add(key, state, help, _ => handler(p1, p2));
         }
 
-        public void Disable(Key key) => disabled.Add(key);
+        public void Disable(Key key) => SetDisabled(l => (Key)l.Control == key, true);
 
-        public void Enable(Key key) => disabled.Remove(key);
+        public void Enable(Key key) => SetDisabled(l => (Key)l.Control == key, false);
 
         internal void Hold(Key key, bool isDown)
         {
@@ -100,7 +107,7 @@ namespace Jypeli.Controls
 
         internal void Update()
         {
-            Fire(l => !disabled.Contains((Key)l.Control) && Matches(l.State, down.Contains((Key)l.Control), wasDown.Contains((Key)l.Control)), null);
+            Fire(l => Matches(l.State, down.Contains((Key)l.Control), wasDown.Contains((Key)l.Control)), null);
             wasDown = new HashSet<Key>(down);
         }
     }
@@ -163,7 +170,6 @@ namespace Jypeli.Controls
     public class TouchPanel : Controller
     {
         readonly Game game;
-        readonly HashSet<ButtonState> disabled = new HashSet<ButtonState>();
         Touch touch;
         bool down, wasDown;
 
@@ -186,9 +192,9 @@ namespace Jypeli.Controls
             Add("Touch", state, help, t => handler((Touch)t, p), obj);
         }
 
-        public void Disable(ButtonState state) => disabled.Add(state);
+        public void Disable(ButtonState state) => SetDisabled(l => l.State == state, true);
 
-        public void Enable(ButtonState state) => disabled.Remove(state);
+        public void Enable(ButtonState state) => SetDisabled(l => l.State == state, false);
 
         public void Clear() => ClearListeners();
 
@@ -200,7 +206,7 @@ namespace Jypeli.Controls
 
         internal void Update()
         {
-            Fire(l => !disabled.Contains(l.State) && Matches(l.State, down, wasDown) && (l.On == null || l.On.IsAt(touch.PositionOnScreen)), touch);
+            Fire(l => Matches(l.State, down, wasDown) && (l.On == null || l.On.IsAt(touch.PositionOnScreen)), touch);
             wasDown = down;
         }
     }

@@ -167,9 +167,10 @@ namespace Jypeli
             objects.Remove(obj);
         }
 
-        /// <summary>Every object, widget, listener and collision handler goes; timers keep running.</summary>
+        /// <summary>Every object, widget, listener and collision handler goes, and every timer stops.</summary>
         public void ClearAll()
         {
+            Timer.StopAll();
             foreach (GameObject obj in objects) obj.game = null;
             objects.Clear();
             ClearControls();

@@ -204,6 +204,8 @@ namespace Jypeli
 
         public void Stop() => running.Remove(this);
 
+        internal static void StopAll() => running.Clear();
+
         public static void SingleShot(double seconds, Action action)
         {
             Timer timer = new Timer { Interval = seconds };

@@ -101,6 +101,9 @@ namespace Pelit.Tests
             Assert.Contains("size 375 x 210", next[1].Text);
             Assert.InRange(Ball(next).X, -178, -177);
             Assert.InRange(Ball(next).Y, 52, 53);
+            int points = int.Parse(next.Single(o => o.Class == "Label").Text);
+            fallDown.Send("wait 1");
+            Assert.Equal((points + 2).ToString(), fallDown.Show().Single(o => o.Class == "Label").Text);
             fallDown.Send("hold Right", "wait 0.5");
             Assert.True(Ball(fallDown.Show()).X > -170);
         }

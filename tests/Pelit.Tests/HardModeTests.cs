@@ -9,8 +9,9 @@ namespace Pelit.Tests
     public class HardModeTests
     {
         /// <summary>
-        /// Tilts the rising character, frame by frame, into a column free in the next two rows of
-        /// blocks above it, until the first level is completed.
+        /// Tilts the rising character, frame by frame, into the nearest column free in the rows of
+        /// blocks it is about to meet, or in as many of the nearest of them as leave one free,
+        /// until the level is completed.
         /// </summary>
         static void SteerToTheTop(GameRun hardMode)
         {
@@ -19,9 +20,11 @@ namespace Pelit.Tests
                 var shown = hardMode.Show();
                 if (shown.Any(o => o.Text == "You completed level.")) return;
                 Shown hahmo = shown.Single(o => o.Tag == "hahmo");
-                var rows = shown.Where(o => o.Tag == "nelio" && o.Y > hahmo.Y - 50).GroupBy(o => o.Y).OrderBy(row => row.Key).Take(2).ToList();
-                var columns = Enumerable.Range(0, 10).Select(c => -450 + 100.0 * c).OrderBy(x => System.Math.Abs(x - hahmo.X));
-                double target = columns.FirstOrDefault(x => rows.All(row => row.All(block => block.X != x)), columns.First(x => rows[0].All(block => block.X != x)));
+                double width = double.Parse(shown[1].Text.Split(' ')[2], CultureInfo.InvariantCulture);
+                var rows = shown.Where(o => o.Tag == "nelio" && o.Y > hahmo.Y - 50 && o.Y < hahmo.Y + 150).GroupBy(o => o.Y).OrderBy(row => row.Key).ToList();
+                var columns = Enumerable.Range(0, (int)width / 100).Select(c => 50 - width / 2 + 100.0 * c).OrderBy(x => System.Math.Abs(x - hahmo.X)).ToList();
+                double target = Enumerable.Range(0, rows.Count + 1).Reverse()
+                    .SelectMany(n => columns.Where(x => rows.Take(n).All(row => row.All(block => block.X != x)))).First();
                 if (target != hahmo.X) hardMode.Send("tilt " + (target / 500).ToString(CultureInfo.InvariantCulture) + " 0");
             }
             Assert.Fail("the level was not completed");
@@ -77,6 +80,31 @@ namespace Pelit.Tests
             Assert.Contains(hardMode.Show(), o => o.Tag == "hahmo");
             Assert.Contains("window: 1. Maija 1", hardMode.Printed);
             Assert.Contains("Maija", File.ReadAllText(Path.Combine(hardMode.DataHome, "HardMode", "pisteet.xml")));
+        }
+
+        [Fact]
+        public void PastTheLastLevelTheWindowStaysTheListIsStoredAndTheNextGameHasThreeLives()
+        {
+            using GameRun hardMode = new GameRun("005_part");
+            for (int level = 0; level < 4; level++)
+            {
+                hardMode.Send("touch 0 0");
+                SteerToTheTop(hardMode);
+            }
+            hardMode.Send("key Escape", "no", "touch 0 0", "wait 3", "back", "no");
+            var end = hardMode.Show();
+            Assert.Contains(end, o => o.Class == "HighScoreWindow");
+            Assert.DoesNotContain(end, o => o.Tag == "hahmo" || o.Tag == "nelio");
+            Assert.Contains("window: Congratulations, you reach level 4! Enter your name:", hardMode.Printed);
+            Assert.Equal(2, hardMode.Printed.Count(line => line == "window: Quit the game?"));
+
+            hardMode.Send("type Maija", "ok", "wait 1", "touch 0 0", "wait 1");
+            hardMode.Show();
+            Assert.Contains("Maija", File.ReadAllText(Path.Combine(hardMode.DataHome, "HardMode", "pisteet.xml")));
+            Assert.Single(hardMode.Printed, line => line == "window: High score-list");
+            hardMode.Send("touch 0 0", "wait 1");
+            hardMode.Show();
+            Assert.Equal(2, hardMode.Printed.Count(line => line == "window: High score-list"));
         }
 
         [Fact]

@@ -75,7 +75,9 @@ namespace Pelit.Tests
         {
             using GameRun memory = new GameRun("004_Muistipeli");
             memory.Send("click 0 70");
-            Assert.Equal(new[] { "4", "2", "1" }, memory.Show().Where(o => o.Class == "GameObject").Select(o => o.Tag));
+            var items = memory.Show().Where(o => o.Class == "GameObject").ToList();
+            Assert.Equal(new[] { "4", "2", "1" }, items.Select(o => o.Tag));
+            Assert.Equal(new[] { "4", "2", "1" }, items.Select(o => o.Image));
             memory.Send("touch 0 43");
             var cards = Cards(memory.Show());
             Assert.Equal(8, cards.Count);
@@ -143,6 +145,29 @@ namespace Pelit.Tests
                     Assert.Contains(shown, o => o.Image == "highlight2");
                 }
             }
+        }
+
+        [Fact]
+        public void EscapeBeforeAMissTurnsBackLeavesNothingOfThatGameInTheNext()
+        {
+            using GameRun memory = new GameRun("004_Muistipeli");
+            memory.Send("click 0 70", "click 0 -146");
+            var cards = Cards(memory.Show());
+            // Turns the cards two by two until two differ, then leaves before they turn back.
+            for (int k = 0; memory.Printed.Count(line => line == "sound: blim") == k / 2; k += 2)
+            {
+                foreach (Shown card in cards.Skip(k).Take(2)) memory.Send(FormattableString.Invariant($"touch {card.ScreenX} {card.ScreenY}"), "wait 0.3");
+                memory.Show();
+            }
+            Assert.Equal(16, cards.Count);
+            memory.Send("key Escape", "click 0 70", "click 0 43", "key Space", "wait 2.5");
+            memory.Printed.Clear();
+            var shown = memory.Show();
+            Assert.Equal(7, Cards(shown).Count(c => c.Image == "taka"));
+            Assert.Equal("Pelaaja 1", InTurn(shown));
+            Assert.DoesNotContain("sound: kolmisointu", memory.Printed);
+            memory.Send("touch 14 14", "wait 0.6");
+            Assert.Equal(6, Cards(memory.Show()).Count(c => c.Image == "taka"));
         }
 
         [Fact]

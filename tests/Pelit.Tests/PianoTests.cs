@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -14,8 +15,11 @@ namespace Pelit.Tests
 
             Assert.Equal(21, keys.Count(k => k.Color == "White"));
             Assert.Equal(15, keys.Count(k => k.Color == "Black"));
-            Assert.Equal(-209, keys.Min(k => k.X));
-            Assert.Equal(211, keys.Max(k => k.X));
+            // Every key lies inside the level, 440 wide, and inside the screen, 1024 wide.
+            double zoom = keys[0].ScreenX / keys[0].X;
+            Assert.All(keys, k => Assert.InRange(Math.Abs(k.X) + k.Width / 2, 0, 220));
+            Assert.All(keys, k => Assert.InRange(Math.Abs(k.ScreenX) + k.Width / 2 * zoom, 0, 512.01));
+            Assert.Equal(-210, keys.Min(k => k.X));
         }
 
         [Fact]
@@ -23,9 +27,9 @@ namespace Pelit.Tests
         {
             using GameRun piano = new GameRun("002_part");
             piano.Send("key Z");
-            Assert.Equal("Gray", piano.Show().First(o => o.X == -209).Color);
+            Assert.Equal("Gray", piano.Show().First(o => o.X == -210).Color);
             piano.Send("wait 0.5", "key D3", "key F12");
-            Assert.Equal("White", piano.Show().First(o => o.X == -209).Color);
+            Assert.Equal("White", piano.Show().First(o => o.X == -210).Color);
 
             Assert.Equal("sound: piano2 pitch 0", piano.Printed[0]);
             Assert.Equal("sound: piano3 pitch 0.25", piano.Printed[1]);
@@ -41,8 +45,8 @@ namespace Pelit.Tests
             var keys = piano.Show();
 
             Assert.Equal(new[] { "sound: piano2 pitch 0.08", "sound: piano2 pitch 0.17" }, piano.Printed);
-            Assert.Equal("White", keys.First(o => o.X == -209).Color);
-            Assert.Equal("Gray", keys.First(o => o.X == -198.5).Color);
+            Assert.Equal("White", keys.First(o => o.X == -210).Color);
+            Assert.Equal("Gray", keys.First(o => o.X == -199.5).Color);
         }
 
         [Fact]

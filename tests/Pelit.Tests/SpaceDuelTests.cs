@@ -182,13 +182,19 @@ namespace Pelit.Tests
         public void F1ShowsTheControlsF2StartsOverAndEscapeQuits()
         {
             using GameRun duel = new GameRun("001_part");
-            duel.Send("key F1", "key Tab", "hold W", "wait 1.2", "release W", "key F2");
+            duel.Send("key F1", "key Tab", "hold W", "hold LeftShift", "wait 1.2", "release W", "release LeftShift", "key F2");
             var shown = duel.Show();
             Assert.Equal(13, duel.Printed.Count(line => line.StartsWith("help: ")));
             Assert.Contains("help: F2: uusi peli", duel.Printed);
             Assert.Equal(5, shown.Count(o => o.Tag == "asteroidi9"));
             Assert.Equal((-492.0, 0.0), (Ship(shown, 1).X, Ship(shown, 1).Y));
             Assert.DoesNotContain(shown, o => o.Tag == "ajopiste");
+
+            // Nothing of the old game acts in the new one: one trail timer, no blast of the old special.
+            duel.Send("hold W", "wait 0.1", "release W");
+            Assert.Single(duel.Show(), o => o.Tag == "ajopiste");
+            duel.Send("wait 1.5");
+            Assert.DoesNotContain(duel.Show(), o => o.Class == "Explosion");
 
             duel.Send("key Escape");
             Assert.True(duel.EndsBeforeShow());

@@ -96,6 +96,26 @@ namespace Pelit.Tests
         }
 
         [Fact]
+        public void AfterTheFifthLevelTheWindowStaysTheListIsStoredAndTheNextGameHasThreeLives()
+        {
+            using GameRun first = new GameRun("006_part");
+            first.Send("deactivate");
+            first.Finish();
+            string saved = Path.Combine(first.DataHome, "Taito", "tilanne.xml");
+            File.WriteAllText(saved, File.ReadAllText(saved).Replace("<Key>tasoNr</Key><Value>0<", "<Key>tasoNr</Key><Value>5<"));
+
+            using GameRun last = new GameRun("006_part", first.DataHome);
+            last.Send("resume", "wait 3");
+            var end = last.Show();
+            Assert.Contains(end, o => o.Class == "HighScoreWindow");
+            Assert.False(Playing(last));
+            Assert.Contains("window: Congratulations, you reach level 5! Enter your name:", last.Printed);
+            last.Send("type Maija", "ok");
+            Assert.Equal("Lives: 3", Lives(last));
+            Assert.Contains("Maija", File.ReadAllText(Path.Combine(first.DataHome, "Taito", "pisteet.xml")));
+        }
+
+        [Fact]
         public void SuspendedOnTheSecondLevelItResumesThereWithItsLives()
         {
             using GameRun first = new GameRun("006_part");
