@@ -262,7 +262,7 @@ public class Peli : PhysicsGame
     void TeeReunat()
     {
         //Vasen reuna
-        vasenReuna = PhysicsObject.CreateStaticObject(5, resolutionX + 500);
+        vasenReuna = PhysicsObject.CreateStaticObject(5, resolutionY + 500);
         vasenReuna.IgnoresPhysicsLogics = true;
         vasenReuna.Color = Color.White;
         // The edges sit 100 units outside the screen half-width. Bodies that reach them are moved
@@ -278,7 +278,7 @@ public class Peli : PhysicsGame
         Add(vasenReuna);
 
         //Oikea reuna
-        oikeaReuna = PhysicsObject.CreateStaticObject(5, resolutionX + 500);
+        oikeaReuna = PhysicsObject.CreateStaticObject(5, resolutionY + 500);
         oikeaReuna.IgnoresPhysicsLogics = true;
         oikeaReuna.Color = Color.White;
         oikeaReuna.X = resolutionX / 2 + reunanetaisyysruudusta;
@@ -290,7 +290,7 @@ public class Peli : PhysicsGame
         Add(oikeaReuna);
 
         //Yläreuna
-        ylaReuna = PhysicsObject.CreateStaticObject(resolutionY + 500, 5);
+        ylaReuna = PhysicsObject.CreateStaticObject(resolutionX + 500, 5);
         ylaReuna.IgnoresPhysicsLogics = true;
         ylaReuna.Color = Color.White;
         ylaReuna.Y = resolutionY / 2 + reunanetaisyysruudusta;
@@ -302,7 +302,7 @@ public class Peli : PhysicsGame
         Add(ylaReuna);
 
         //Alareuna
-        alaReuna = PhysicsObject.CreateStaticObject(resolutionY + 500, 5);
+        alaReuna = PhysicsObject.CreateStaticObject(resolutionX + 500, 5);
         alaReuna.IgnoresPhysicsLogics = true;
         alaReuna.Color = Color.White;
         alaReuna.Y = -(resolutionY / 2) - reunanetaisyysruudusta;
@@ -838,8 +838,8 @@ public class Peli : PhysicsGame
 
     void LisaaSpecialMittarit()
     {
-        // The special meter starts at 5, which is perusAmmusKoko + 1, so an uncharged special is
-        // still a little bigger than a plain shot.
+        // The special meter starts at 5, which is perusAmmusKoko + 1; a special is a third of its
+        // charge wide.
         p1specialTeho = new DoubleMeter(perusAmmusKoko+1);
         p1specialTeho.MaxValue = 100;
         p2specialTeho = new DoubleMeter(perusAmmusKoko+1);
@@ -878,8 +878,7 @@ public class Peli : PhysicsGame
     {
         if (alus.Tag.ToString() == "alus1" && !p1specialkentalla)
         {
-            // Player 1's special is sized as charge / 3 and player 2's as charge / 2, so the same
-            // charge gives the two players different blasts.
+            // A special is sized as its charge / 3, the same for both players.
             PhysicsObject ammus = new PhysicsObject((double)p1specialTeho / 3, (double)p1specialTeho / 3);
             ammus.Shape = Shape.Circle;
             ammus.Color = p1Color;
@@ -896,16 +895,15 @@ public class Peli : PhysicsGame
             Vector nopeus2 = Vector.FromLengthAndAngle(specialNopeus, kulma);
             ammus.Hit(nopeus2);
             p1specialkentalla = true;
-            // The timer detonates the special after specialLifeTime even if it hits nothing, which
-            // also clears the in-flight flag. If it hits something first, Rajaytap may run twice
-            // on the same object.
-            Timer.SingleShot(specialLifeTime, () => Rajaytap1Special(ammus));
-            // This resets the charge to 1, not to the starting value of 5.
-            p1specialTeho.Value = 1;
+            // The timer detonates the special after specialLifeTime if it hits nothing, which
+            // also clears the in-flight flag; a special that already blew up on a hit is left alone.
+            Timer.SingleShot(specialLifeTime, () => { if (!ammus.IsDestroyed) Rajaytap1Special(ammus); });
+            // The charge goes back to its starting value of 5.
+            p1specialTeho.Reset();
         }
         if (alus.Tag.ToString() == "alus2" && !p2specialkentalla)
         {
-            PhysicsObject ammus = new PhysicsObject((double)p2specialTeho /2, (double)p2specialTeho / 2);
+            PhysicsObject ammus = new PhysicsObject((double)p2specialTeho / 3, (double)p2specialTeho / 3);
             ammus.Shape = Shape.Circle;
             ammus.Color = p2Color;
             ammus.X = alus.X;
@@ -922,8 +920,8 @@ public class Peli : PhysicsGame
             Vector nopeus2 = Vector.FromLengthAndAngle(specialNopeus, kulma);
             ammus.Hit(nopeus2);
             p2specialkentalla = true;
-            Timer.SingleShot(specialLifeTime, () => Rajaytap2Special(ammus));
-            p2specialTeho.Value = 1;
+            Timer.SingleShot(specialLifeTime, () => { if (!ammus.IsDestroyed) Rajaytap2Special(ammus); });
+            p2specialTeho.Reset();
         }
     }
 
@@ -949,8 +947,8 @@ public class Peli : PhysicsGame
     void Voitto(double laskuri)
     {
         // Both meters are checked, so if both reach 0 on the same tick, both players score and
-        // both respawn.
-        if (p2healthmittari <= 0)
+        // both respawn; a ship already blown up and awaiting its respawn is not counted again.
+        if (p2healthmittari <= 0 && alus2.IsAddedToGame)
         {
             MessageDisplay.TextColor = p1Color;
             MessageDisplay.Add("Pelaaja 1 voitti erän!");
@@ -960,7 +958,7 @@ public class Peli : PhysicsGame
             // after respawntimer seconds.
             reSpawnTimer2.Start(1);
         }
-        if (p1healthmittari <= 0)
+        if (p1healthmittari <= 0 && alus1.IsAddedToGame)
         {
             MessageDisplay.TextColor = p2Color;
             MessageDisplay.Add("Pelaaja 2 voitti erän!");

@@ -180,8 +180,10 @@ public class Peli : Jypeli.Game
 
     bool OnMustanKorkeudella(Vector paikka)
     {
-        // Shapet eivät ole pyörähtäneitä, joten tämä on yksinkertainen tarkistus
-        return paikka.Y > ValkoisenKorkeus / 2 - MustanKorkeus;
+        // Shapet eivät ole pyörähtäneitä, joten tämä on yksinkertainen tarkistus; takaosassa on
+        // musta nappula vain osalla valkoisista
+        return paikka.Y > ValkoisenKorkeus / 2 - MustanKorkeus
+            && GetObjectsAt(paikka).Exists(olio => olio is Kosketin musta && musta.AlkuperainenVari == Color.Black);
     }
 
     void SoitaNuotti(Kosketin kosketin)

@@ -438,13 +438,14 @@ public class FallDown : PhysicsGame
                                 nopeudenKasvattaja.Y = Level.Top - i * TASOJEN_VALIMATKA + KORKEUS;
                             }
                             continue;
-                            // The goal is created whenever this runs, even when only items are
-                            // being rebuilt. It is not tracked in esineet, so it is never
-                            // destroyed by the cleanup above.
+                            // The goal is an item: made with the items and tracked in esineet.
                             case 'z':
-                            maali = TeeMaali(10);
-                            maali.X = j * LEVEYS + Level.Left + 12.5;
-                            maali.Y = Level.Top - i * TASOJEN_VALIMATKA + KORKEUS;
+                            if (luoEsineet)
+                            {
+                                maali = TeeMaali(10);
+                                maali.X = j * LEVEYS + Level.Left + 12.5;
+                                maali.Y = Level.Top - i * TASOJEN_VALIMATKA + KORKEUS;
+                            }
                             continue;
                         default:
                             continue;
@@ -558,6 +559,7 @@ public class FallDown : PhysicsGame
         maali.Tag = "maali";
         maali.Image = maalinKuva;
         this.Add(maali);
+        esineet.Add(maali);
 
         return maali;
     }

@@ -16,8 +16,8 @@ public class HardMode : PhysicsGame
     public PlatformCharacter hahmo;
 
     /// <summary>
-    /// Level and lives are marked for saving so Continue can resume them, though Begin resets both
-    /// to their starting values.
+    /// Level and lives are marked for saving: OnDeactivated stores them and Continue loads them
+    /// again after Begin has reset both to their starting values.
     /// </summary>
     [Save]
     public int tasoNr;
@@ -35,6 +35,7 @@ public class HardMode : PhysicsGame
         Phone.DisplayOrientation = DisplayOrientation.Portrait;
 
         NaytaAloitusRuutu();
+        topLista = Game.DataStorage.Load<ScoreList>(topLista, "pisteet.xml");
 
         // Reset after the start screen is built; AloitaPeli only runs on a later touch, so the
         // order does not affect the first level.
@@ -456,12 +457,13 @@ public class HardMode : PhysicsGame
 
         AddCollisionHandler(hahmo, ReunoillePutoaminen);
         // Any touch with a tagged block costs a life at once; the character is destroyed in Tuhoa,
-        // so at most one life is lost per contact.
+        // so at most one life is lost, even where it touches two blocks in the same step.
         AddCollisionHandler(hahmo, "nelio", delegate(IPhysicsObject nelio, IPhysicsObject hahmo) { Tuhoa();});
     }
 
     void Tuhoa()
     {
+        if (hahmo.IsDestroyed) return;
         hahmo.Destroy();
         // Lives are only decremented here; the level layout is not reset until the next touch
         // calls AloitaPeli, which rebuilds everything.
@@ -534,11 +536,13 @@ public class HardMode : PhysicsGame
     protected override void OnDeactivated(object sender, EventArgs args)
     {
         base.OnDeactivated(sender, args);
+        SaveGame("tilanne.xml");
     }
 
     public override void Continue()
     {
         this.Begin();
+        LoadGame("tilanne.xml");
     }
 
 

@@ -321,7 +321,9 @@ public class Taito : PhysicsGame
 private void Tuhoa()
 	{
 		// The player is destroyed before lives are checked, so a touch restarts the same level
-		// with one life less. At zero lives the counters are reset in Lopetus.
+		// with one life less. At zero lives the counters are reset in Lopetus. A player already
+		// destroyed costs no more lives.
+		if (hahmo.IsDestroyed) return;
 		hahmo.Destroy();
 		elamat--;
 

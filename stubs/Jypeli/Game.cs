@@ -147,6 +147,9 @@ namespace Jypeli
 
         internal T[] Shown<T>() => objects.OfType<T>().ToArray();
 
+        /// <summary>The game objects (not widgets) whose boxes hold the world point.</summary>
+        public List<GameObject> GetObjectsAt(Vector position) => objects.Where(o => !(o is Widget) && o.Contains(position)).ToList();
+
         public void Add(GameObject obj) => Add(obj, 0);
 
         /// <summary>Layers order the drawing; an object already in the game stays as it is.</summary>

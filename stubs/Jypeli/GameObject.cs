@@ -12,7 +12,7 @@ namespace Jypeli
         internal Game game;
         internal int Layer;
         internal double Age;
-        internal bool IsDestroyed;
+        public bool IsDestroyed { get; private set; }
 
         public GameObject(double width, double height) : this(width, height, Shape.Rectangle) { }
 
@@ -33,6 +33,7 @@ namespace Jypeli
         public bool IsVisible { get; set; } = true;
         public bool IsUpdated { get; set; }
         public TimeSpan MaximumLifetime { get; set; } = TimeSpan.MaxValue;
+        public bool IsAddedToGame => game != null;
 
         public double X
         {

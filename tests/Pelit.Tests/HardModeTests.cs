@@ -80,6 +80,14 @@ namespace Pelit.Tests
             Assert.Contains(hardMode.Show(), o => o.Tag == "hahmo");
             Assert.Contains("window: 1. Maija 1", hardMode.Printed);
             Assert.Contains("Maija", File.ReadAllText(Path.Combine(hardMode.DataHome, "HardMode", "pisteet.xml")));
+
+            // The next run loads the stored list and keeps it when it stores the list again.
+            using GameRun next = new GameRun("005_part", hardMode.DataHome);
+            for (int life = 0; life < 5; life++) next.Send("touch 0 0", "wait 1");
+            next.Send("ok");
+            next.Show();
+            Assert.Contains("window: 1. Maija 1", next.Printed);
+            Assert.Contains("Maija", File.ReadAllText(Path.Combine(hardMode.DataHome, "HardMode", "pisteet.xml")));
         }
 
         [Fact]
@@ -108,12 +116,16 @@ namespace Pelit.Tests
         }
 
         [Fact]
-        public void BackOrEscapeAsksWhetherToQuitAndContinueStartsOver()
+        public void BackOrEscapeAsksWhetherToQuitAndContinueStartsOverOnTheStoredLevel()
         {
             using GameRun hardMode = new GameRun("005_part");
-            hardMode.Send("touch 0 0", "back", "no", "key Escape", "no", "resume");
+            hardMode.Send("touch 0 0");
+            SteerToTheTop(hardMode);
+            hardMode.Send("touch 0 0", "back", "no", "key Escape", "no", "deactivate", "resume");
             Assert.Equal("Click screen to start...", hardMode.Show().Last().Text);
             Assert.Equal(new[] { "window: Quit the game?", "window: Quit the game?" }, hardMode.Printed);
+            hardMode.Send("touch 0 0");
+            Assert.Contains("size 1100 x 3200", hardMode.Show()[1].Text);
             hardMode.Send("key Escape", "ok");
             Assert.True(hardMode.EndsBeforeShow());
         }

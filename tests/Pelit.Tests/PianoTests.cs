@@ -47,6 +47,11 @@ namespace Pelit.Tests
             Assert.Equal(new[] { "sound: piano2 pitch 0.08", "sound: piano2 pitch 0.17" }, piano.Printed);
             Assert.Equal("White", keys.First(o => o.X == -210).Color);
             Assert.Equal("Gray", keys.First(o => o.X == -199.5).Color);
+
+            // World (-162, 30): the back of white key 2, where no black key lies, plays key 2.
+            piano.Send("click -377 70");
+            Assert.Equal("Gray", piano.Show().First(o => o.X == -168).Color);
+            Assert.Equal("sound: piano2 pitch 0.33", piano.Printed[2]);
         }
 
         [Fact]

@@ -88,13 +88,20 @@ namespace Pelit.Tests
             duel.Send("wait 0.5", "release LeftShift", "hold LeftShift", "wait 0.2");
             var shown = duel.Show();
             Assert.Equal(12, shown.Single(o => o.Tag == "alus1special").Width);
-            Assert.Equal("1/100", Bars(shown).First());
+            Assert.Equal("5/100", Bars(shown).First());
 
             duel.Send("release LeftShift", "wait 0.8");
             shown = duel.Show();
             Assert.DoesNotContain(shown, o => o.Tag == "alus1special");
             Assert.Contains(shown, o => o.Class == "Explosion" && o.Width == 72);
             Assert.Single(shown, o => o.Tag == "asteroidi5");
+
+            // The next special flies on past the first one's 1.5 s: no second blast, no charging.
+            duel.Send("key LeftShift", "wait 0.4", "hold LeftShift", "wait 0.2");
+            shown = duel.Show();
+            Assert.DoesNotContain(shown, o => o.Class == "Explosion");
+            Assert.Contains(shown, o => o.Tag == "alus1special");
+            Assert.Equal("5/100", Bars(shown).First());
         }
 
         [Fact]
@@ -103,7 +110,8 @@ namespace Pelit.Tests
             using GameRun duel = new GameRun("001_part");
             // Ship 2 turns to aim above the asteroids, below the top edge.
             duel.Send("hold Right", "wait 0.2", "release Right", "hold RightControl", "wait 0.5", "release RightControl", "wait 1.3");
-            Assert.Contains(duel.Show(), o => o.Tag == "alus2special");
+            // A charge of 20.5 gives a special of 20.5 / 3, as for ship 1.
+            Assert.Equal(6.83, duel.Show().Single(o => o.Tag == "alus2special").Width);
             Assert.DoesNotContain(duel.Show(), o => o.Class == "Explosion");
             duel.Send("wait 0.3");
             Assert.DoesNotContain(duel.Show(), o => o.Tag == "alus2special");
@@ -130,7 +138,16 @@ namespace Pelit.Tests
             Assert.Equal(new[] { "1", "0" }, after.Where(o => o.Class == "Label").Select(o => o.Text));
             Assert.Equal("0/10", Bars(after).Last());
 
-            duel.Send("wait 2.7");
+            // Ship 1 falls to the shots fired from the wreck while ship 2 waits: one win each, and
+            // ship 2 still comes back 3 s after its own end.
+            duel.Send("wait 1");
+            for (int shot = 0; shot < 10; shot++) duel.Send("key RightShift");
+            duel.Send("wait 0.5");
+            after = duel.Show();
+            Assert.Equal(new[] { "message: Pelaaja 1 voitti erän!", "message: Pelaaja 2 voitti erän!" }, duel.Printed);
+            Assert.Equal(new[] { "1", "1" }, after.Where(o => o.Class == "Label").Select(o => o.Text));
+
+            duel.Send("wait 1");
             Assert.Null(Ship(duel.Show(), 2));
             duel.Send("wait 0.4");
             after = duel.Show();

@@ -60,7 +60,8 @@ namespace Pelit.Tests
             using GameRun taito = new GameRun("006_part");
             taito.Send("touch 0 0", "wait 5");
             Assert.False(Playing(taito));
-            taito.Send("touch 0 0");
+            // A touch on the Destroy label after the death restarts the level and costs no life.
+            taito.Send(Destroy);
             Assert.Equal("Lives: 2", Lives(taito));
 
             taito.Send("wait 1.85", "touch 0 0", "wait 2.25", "touch 0 0", "wait 2");
