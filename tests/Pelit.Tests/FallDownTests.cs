@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Pelit.Tests
 {
-    /// <summary>003_part, FallDown.</summary>
+    /// <summary>FallDown.</summary>
     public class FallDownTests
     {
         static Shown Ball(List<Shown> shown) => shown.Single(o => o.Image == "pallo");
@@ -46,7 +46,7 @@ namespace Pelit.Tests
         [Fact]
         public void MenuOffersStartAndQuitByClickOrTouch()
         {
-            using GameRun fallDown = new GameRun("003_part");
+            using GameRun fallDown = new GameRun("FallDown");
             var menu = fallDown.Show();
             Assert.Contains("image avaruus", menu[1].Text);
             Assert.Equal(new[] { "aloita", "lopeta" }, menu.Where(o => o.Class == "PushButton").Select(o => o.Image));
@@ -62,7 +62,7 @@ namespace Pelit.Tests
         [Fact]
         public void QuitButtonEndsTheGame()
         {
-            using GameRun fallDown = new GameRun("003_part");
+            using GameRun fallDown = new GameRun("FallDown");
             fallDown.Send("click 0 -50");
             Assert.True(fallDown.EndsBeforeShow());
         }
@@ -70,7 +70,7 @@ namespace Pelit.Tests
         [Fact]
         public void TheBallFallsThroughGapsWhenPushedAsTheViewScrollsAndPointsTick()
         {
-            using GameRun fallDown = new GameRun("003_part");
+            using GameRun fallDown = new GameRun("FallDown");
             fallDown.Send("click 0 50", "wait 1");
             var first = fallDown.Show();
             Assert.Equal(1095, Ball(first).Y);
@@ -90,7 +90,7 @@ namespace Pelit.Tests
         [Fact]
         public void ItemsGiveFivePointsSpeedForFiveSecondsAndTheGoalTheNextLevel()
         {
-            using GameRun fallDown = new GameRun("003_part");
+            using GameRun fallDown = new GameRun("FallDown");
             fallDown.Send("click 0 50", "wait 1");
             PlayToTheGoal(fallDown);
             var next = fallDown.Show();
@@ -117,7 +117,7 @@ namespace Pelit.Tests
         [Fact]
         public void DeathTellsTheScoreAsksANameStoresTheListAndReturnsToTheMenu()
         {
-            using GameRun fallDown = new GameRun("003_part");
+            using GameRun fallDown = new GameRun("FallDown");
             fallDown.Send("click 0 50", "wait 6");
             Assert.Contains(fallDown.Show(), o => o.Image == "squished9");
             fallDown.Send("type Maija", "ok");
@@ -134,11 +134,11 @@ namespace Pelit.Tests
         [Fact]
         public void TheNextRunShowsTheStoredList()
         {
-            using GameRun first = new GameRun("003_part");
+            using GameRun first = new GameRun("FallDown");
             DieAndEnter(first, "Maija");
             first.Finish();
 
-            using GameRun second = new GameRun("003_part", first.DataHome);
+            using GameRun second = new GameRun("FallDown", first.DataHome);
             second.Send("click 0 50", "wait 6");
             second.Show();
             Assert.Contains(second.Printed, line => line.StartsWith("window: ") && line.Contains(". Maija "));

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Pelit.Tests
 {
-    /// <summary>005_part, HardMode.</summary>
+    /// <summary>HardMode.</summary>
     public class HardModeTests
     {
         /// <summary>
@@ -33,7 +33,7 @@ namespace Pelit.Tests
         [Fact]
         public void StartScreenThenATouchStartsTheLevel()
         {
-            using GameRun hardMode = new GameRun("005_part");
+            using GameRun hardMode = new GameRun("HardMode");
             var start = hardMode.Show();
             Assert.Equal("Click screen to start...", start.Last().Text);
             Assert.DoesNotContain(start, o => o.Tag == "nelio");
@@ -48,7 +48,7 @@ namespace Pelit.Tests
         [Fact]
         public void TheCharacterRisesTheTiltSetsItsXABlockCostsALifeAndTheTopCompletesTheLevel()
         {
-            using GameRun hardMode = new GameRun("005_part");
+            using GameRun hardMode = new GameRun("HardMode");
             hardMode.Send("touch 0 0", "tilt 0.1 0", "wait 0.5");
             Shown hahmo = hardMode.Show().Single(o => o.Tag == "hahmo");
             Assert.Equal(50, hahmo.X);
@@ -65,7 +65,7 @@ namespace Pelit.Tests
         [Fact]
         public void AtZeroLivesTheHighScoreWindowShowsTheLevelAndTheListIsStored()
         {
-            using GameRun hardMode = new GameRun("005_part");
+            using GameRun hardMode = new GameRun("HardMode");
             hardMode.Send("touch 0 0");
             SteerToTheTop(hardMode);
             // The completed level gave five lives more: ten blocks are hit before the game ends.
@@ -82,7 +82,7 @@ namespace Pelit.Tests
             Assert.Contains("Maija", File.ReadAllText(Path.Combine(hardMode.DataHome, "HardMode", "pisteet.xml")));
 
             // The next run loads the stored list and keeps it when it stores the list again.
-            using GameRun next = new GameRun("005_part", hardMode.DataHome);
+            using GameRun next = new GameRun("HardMode", hardMode.DataHome);
             for (int life = 0; life < 5; life++) next.Send("touch 0 0", "wait 1");
             next.Send("ok");
             next.Show();
@@ -93,7 +93,7 @@ namespace Pelit.Tests
         [Fact]
         public void PastTheLastLevelTheWindowStaysTheListIsStoredAndTheNextGameHasThreeLives()
         {
-            using GameRun hardMode = new GameRun("005_part");
+            using GameRun hardMode = new GameRun("HardMode");
             for (int level = 0; level < 4; level++)
             {
                 hardMode.Send("touch 0 0");
@@ -118,7 +118,7 @@ namespace Pelit.Tests
         [Fact]
         public void BackOrEscapeAsksWhetherToQuitAndContinueStartsOverOnTheStoredLevel()
         {
-            using GameRun hardMode = new GameRun("005_part");
+            using GameRun hardMode = new GameRun("HardMode");
             hardMode.Send("touch 0 0");
             SteerToTheTop(hardMode);
             hardMode.Send("touch 0 0", "back", "no", "key Escape", "no", "deactivate", "resume");

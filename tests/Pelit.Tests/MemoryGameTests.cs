@@ -5,13 +5,13 @@ using Xunit;
 
 namespace Pelit.Tests
 {
-    /// <summary>004_Muistipeli, the memory game for two players.</summary>
+    /// <summary>Muistipeli, the memory game for two players.</summary>
     public class MemoryGameTests
     {
         /// <summary>Chooses the animals and the middle count: eight cards.</summary>
         static GameRun Deal()
         {
-            GameRun memory = new GameRun("004_Muistipeli");
+            GameRun memory = new GameRun("Muistipeli");
             memory.Send("click 0 70", "click 0 43");
             return memory;
         }
@@ -62,7 +62,7 @@ namespace Pelit.Tests
         [Fact]
         public void MenuOffersTheCardSetsWithHoverPicturesAndEscapeQuits()
         {
-            using GameRun memory = new GameRun("004_Muistipeli");
+            using GameRun memory = new GameRun("Muistipeli");
             Assert.Equal(new[] { "elaimet", "ihmiset" }, memory.Show().Skip(2).Select(o => o.Image));
             memory.Send("move 0 -70");
             Assert.Equal(new[] { "elaimet", "ihmiset_" }, memory.Show().Skip(2).Select(o => o.Image));
@@ -73,7 +73,7 @@ namespace Pelit.Tests
         [Fact]
         public void AClickOrATouchChoosesHowManyCards()
         {
-            using GameRun memory = new GameRun("004_Muistipeli");
+            using GameRun memory = new GameRun("Muistipeli");
             memory.Send("click 0 70");
             var items = memory.Show().Where(o => o.Class == "GameObject").ToList();
             Assert.Equal(new[] { "4", "2", "1" }, items.Select(o => o.Tag));
@@ -150,7 +150,7 @@ namespace Pelit.Tests
         [Fact]
         public void EscapeBeforeAMissTurnsBackLeavesNothingOfThatGameInTheNext()
         {
-            using GameRun memory = new GameRun("004_Muistipeli");
+            using GameRun memory = new GameRun("Muistipeli");
             memory.Send("click 0 70", "click 0 -146");
             var cards = Cards(memory.Show());
             // Turns the cards two by two until two differ, then leaves before they turn back.

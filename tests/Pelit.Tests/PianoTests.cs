@@ -4,13 +4,13 @@ using Xunit;
 
 namespace Pelit.Tests
 {
-    /// <summary>002_part, the piano.</summary>
+    /// <summary>Piano, the piano.</summary>
     public class PianoTests
     {
         [Fact]
         public void StartShowsTheKeysAcrossTheLevel()
         {
-            using GameRun piano = new GameRun("002_part");
+            using GameRun piano = new GameRun("Piano");
             var keys = piano.Show().Where(o => o.Class == "Kosketin").ToList();
 
             Assert.Equal(21, keys.Count(k => k.Color == "White"));
@@ -25,7 +25,7 @@ namespace Pelit.Tests
         [Fact]
         public void KeysPlayTheirOctaveAndTurnGreyForAMoment()
         {
-            using GameRun piano = new GameRun("002_part");
+            using GameRun piano = new GameRun("Piano");
             piano.Send("key Z");
             Assert.Equal("Gray", piano.Show().First(o => o.X == -210).Color);
             piano.Send("wait 0.5", "key D3", "key F12");
@@ -39,7 +39,7 @@ namespace Pelit.Tests
         [Fact]
         public void AClickOnTheBackOfAWhiteKeyPlaysOnlyTheBlackKeyOverIt()
         {
-            using GameRun piano = new GameRun("002_part");
+            using GameRun piano = new GameRun("Piano");
             // World (-202, 30): the back of white key 0, under black key 0; then the front of key 1.
             piano.Send("click -472 70", "touch -440 -70");
             var keys = piano.Show();
@@ -57,7 +57,7 @@ namespace Pelit.Tests
         [Fact]
         public void F1ShowsTheControlsAndEscapeQuits()
         {
-            using GameRun piano = new GameRun("002_part");
+            using GameRun piano = new GameRun("Piano");
             piano.Send("key F1", "key Escape");
 
             Assert.True(piano.EndsBeforeShow());

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Pelit.Tests
 {
-    /// <summary>001_part, the two-player space duel.</summary>
+    /// <summary>SpaceDuel, the two-player space duel.</summary>
     public class SpaceDuelTests
     {
         static Shown Ship(List<Shown> shown, int player) => shown.SingleOrDefault(o => o.Tag == "alus" + player);
@@ -15,7 +15,7 @@ namespace Pelit.Tests
         [Fact]
         public void StartShowsTheGalaxyTheAsteroidsTheShipsAndTheirBars()
         {
-            using GameRun duel = new GameRun("001_part");
+            using GameRun duel = new GameRun("SpaceDuel");
             var shown = duel.Show();
 
             Assert.Contains("stars 3000", shown[1].Text);
@@ -32,7 +32,7 @@ namespace Pelit.Tests
         [Fact]
         public void ShipsTurnAndThrustLeaveATrailAndWrapAtTheEdges()
         {
-            using GameRun duel = new GameRun("001_part");
+            using GameRun duel = new GameRun("SpaceDuel");
             duel.Send("hold A", "hold Right", "wait 1.57", "release A", "release Right", "hold W", "hold Up", "wait 0.5");
             var shown = duel.Show();
             Assert.InRange(Ship(shown, 1).Angle, 175, 185);
@@ -56,7 +56,7 @@ namespace Pelit.Tests
         [Fact]
         public void ShotsCountAnAsteroidDownAndSplitItAtZero()
         {
-            using GameRun duel = new GameRun("001_part");
+            using GameRun duel = new GameRun("SpaceDuel");
             bool split = false;
             for (int shot = 0; shot < 45 && !split; shot++)
             {
@@ -82,7 +82,7 @@ namespace Pelit.Tests
         [Fact]
         public void AChargedSpecialFliesAndBlowsUpOnAHit()
         {
-            using GameRun duel = new GameRun("001_part");
+            using GameRun duel = new GameRun("SpaceDuel");
             duel.Send("hold LeftShift", "wait 0.5");
             Assert.Equal("20.5/100", Bars(duel.Show()).First());
             duel.Send("wait 0.5", "release LeftShift", "hold LeftShift", "wait 0.2");
@@ -107,7 +107,7 @@ namespace Pelit.Tests
         [Fact]
         public void ASpecialThatHitsNothingBlowsUpAfterOneAndAHalfSeconds()
         {
-            using GameRun duel = new GameRun("001_part");
+            using GameRun duel = new GameRun("SpaceDuel");
             // Ship 2 turns to aim above the asteroids, below the top edge.
             duel.Send("hold Right", "wait 0.2", "release Right", "hold RightControl", "wait 0.5", "release RightControl", "wait 1.3");
             // A charge of 20.5 gives a special of 20.5 / 3, as for ship 1.
@@ -121,7 +121,7 @@ namespace Pelit.Tests
         [Fact]
         public void AShipShotToZeroHealthBlowsUpScoresTheOtherAndComesBack()
         {
-            using GameRun duel = new GameRun("001_part");
+            using GameRun duel = new GameRun("SpaceDuel");
             // Ship 2 flies through the asteroids; ship 1 fires once it is past them.
             duel.Send("hold Up");
             for (int step = 0; step < 600 && !duel.Printed.Any(); step++)
@@ -158,7 +158,7 @@ namespace Pelit.Tests
         [Fact]
         public void AShipThatTouchesAPowerUpGetsAnUpgradeWithItsMessage()
         {
-            using GameRun duel = new GameRun("001_part");
+            using GameRun duel = new GameRun("SpaceDuel");
             HashSet<string> held = new HashSet<string>();
             void Hold(params string[] keys)
             {
@@ -198,7 +198,7 @@ namespace Pelit.Tests
         [Fact]
         public void F1ShowsTheControlsF2StartsOverAndEscapeQuits()
         {
-            using GameRun duel = new GameRun("001_part");
+            using GameRun duel = new GameRun("SpaceDuel");
             duel.Send("key F1", "key Tab", "hold W", "hold LeftShift", "wait 1.2", "release W", "release LeftShift", "key F2");
             var shown = duel.Show();
             Assert.Equal(13, duel.Printed.Count(line => line.StartsWith("help: ")));

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Pelit.Tests
 {
-    /// <summary>006_part, Taito.</summary>
+    /// <summary>Taito.</summary>
     public class TaitoTests
     {
         const string Destroy = "touch -467 369";
@@ -22,7 +22,7 @@ namespace Pelit.Tests
         [Fact]
         public void StartScreenThenATouchStartsTheFirstLevel()
         {
-            using GameRun taito = new GameRun("006_part");
+            using GameRun taito = new GameRun("Taito");
             var start = taito.Show();
             Assert.Equal("Click screen to start...", start.Last().Text);
 
@@ -37,7 +37,7 @@ namespace Pelit.Tests
         [Fact]
         public void TheRunnerLandsJumpsAndTheRightEdgeCompletesTheLevel()
         {
-            using GameRun taito = new GameRun("006_part");
+            using GameRun taito = new GameRun("Taito");
             taito.Send("touch 0 0", "wait 1");
             Shown runner = taito.Show().Single(o => o.Class == "PlatformCharacter");
             Assert.Equal(17.5, runner.Y);
@@ -45,7 +45,7 @@ namespace Pelit.Tests
             taito.Send("wait 0.8", "touch 0 0", "wait 0.5");
             Assert.True(taito.Show().Single(o => o.Class == "PlatformCharacter").Y > 200);
 
-            using GameRun winner = new GameRun("006_part");
+            using GameRun winner = new GameRun("Taito");
             CompleteFirstLevel(winner);
             var between = winner.Show();
             Assert.Contains(between, o => o.Text == "You completed level");
@@ -57,7 +57,7 @@ namespace Pelit.Tests
         [Fact]
         public void TheBottomASpikeOrTheDestroyLabelCostsALife()
         {
-            using GameRun taito = new GameRun("006_part");
+            using GameRun taito = new GameRun("Taito");
             taito.Send("touch 0 0", "wait 5");
             Assert.False(Playing(taito));
             // A touch on the Destroy label after the death restarts the level and costs no life.
@@ -79,7 +79,7 @@ namespace Pelit.Tests
         [Fact]
         public void AtZeroLivesTheHighScoreListIsShownStoredAndLoadedByTheNextRun()
         {
-            using GameRun first = new GameRun("006_part");
+            using GameRun first = new GameRun("Taito");
             CompleteFirstLevel(first);
             first.Send("touch 0 0", Destroy, "touch 0 0", Destroy, "touch 0 0", Destroy);
             first.Show();
@@ -89,7 +89,7 @@ namespace Pelit.Tests
             Assert.Contains("window: 1. Maija 1", first.Printed);
             Assert.True(File.Exists(Path.Combine(first.DataHome, "Taito", "pisteet.xml")));
 
-            using GameRun second = new GameRun("006_part", first.DataHome);
+            using GameRun second = new GameRun("Taito", first.DataHome);
             second.Send("touch 0 0", Destroy, "touch 0 0", Destroy, "touch 0 0", Destroy);
             second.Show();
             Assert.Contains("window: 1. Maija 1", second.Printed);
@@ -99,13 +99,13 @@ namespace Pelit.Tests
         [Fact]
         public void AfterTheFifthLevelTheWindowStaysTheListIsStoredAndTheNextGameHasThreeLives()
         {
-            using GameRun first = new GameRun("006_part");
+            using GameRun first = new GameRun("Taito");
             first.Send("deactivate");
             first.Finish();
             string saved = Path.Combine(first.DataHome, "Taito", "tilanne.xml");
             File.WriteAllText(saved, File.ReadAllText(saved).Replace("<Key>tasoNr</Key><Value>0<", "<Key>tasoNr</Key><Value>5<"));
 
-            using GameRun last = new GameRun("006_part", first.DataHome);
+            using GameRun last = new GameRun("Taito", first.DataHome);
             last.Send("resume", "wait 3");
             var end = last.Show();
             Assert.Contains(end, o => o.Class == "HighScoreWindow");
@@ -119,18 +119,18 @@ namespace Pelit.Tests
         [Fact]
         public void SuspendedOnTheSecondLevelItResumesThereWithItsLives()
         {
-            using GameRun first = new GameRun("006_part");
+            using GameRun first = new GameRun("Taito");
             CompleteFirstLevel(first);
             first.Send("touch 0 0", Destroy, "touch 0 0", "deactivate");
             first.Finish();
 
-            using GameRun second = new GameRun("006_part", first.DataHome);
+            using GameRun second = new GameRun("Taito", first.DataHome);
             second.Send("resume");
             var level = second.Show();
             Assert.Contains("size 5800 x 140", level[1].Text);
             Assert.Contains(level, o => o.Text == "Lives: 2");
 
-            using GameRun fresh = new GameRun("006_part");
+            using GameRun fresh = new GameRun("Taito");
             fresh.Send("resume");
             Assert.Equal("Click screen to start...", fresh.Show().Last().Text);
         }
@@ -138,7 +138,7 @@ namespace Pelit.Tests
         [Fact]
         public void BackOrEscapeAsksWhetherToQuit()
         {
-            using GameRun taito = new GameRun("006_part");
+            using GameRun taito = new GameRun("Taito");
             taito.Send("back");
             Assert.Contains(taito.Show(), o => o.Class == "MessageWindow");
             taito.Send("no", "touch 0 0", "key Escape");
