@@ -200,20 +200,20 @@ public class Peli : PhysicsGame
             }
             else if (lisaaseita && koko > 20)
             {
-                PhysicsObject lisaasepath = new PhysicsObject(koko, koko);
-                lisaasepath.Color = Color.White;
-                lisaasepath.Tag = "lisaase";
-                lisaasepath.Mass = koko;
-                lisaasepath.Image = lisaAseenKuvat[0];
-                lisaasepath.Animation = new Animation(lisaAseenKuvat);
-                lisaasepath.Animation.FPS = 1;
-                lisaasepath.Animation.Start();
+                PhysicsObject lisaase = new PhysicsObject(koko, koko);
+                lisaase.Color = Color.White;
+                lisaase.Tag = "lisaase";
+                lisaase.Mass = koko;
+                lisaase.Image = lisaAseenKuvat[0];
+                lisaase.Animation = new Animation(lisaAseenKuvat);
+                lisaase.Animation.FPS = 1;
+                lisaase.Animation.Start();
                 Vector nopeus = Vector.FromLengthAndAngle(RandomGen.NextDouble(0.0, koko * 20), RandomGen.NextAngle());
-                lisaasepath.Hit(nopeus);
-                lisaasepath.X = x;
-                lisaasepath.Y = y;
-                lisaasepath.AngularVelocity = RandomGen.NextDouble(-3.0, 3.0);
-                Add(lisaasepath);
+                lisaase.Hit(nopeus);
+                lisaase.X = x;
+                lisaase.Y = y;
+                lisaase.AngularVelocity = RandomGen.NextDouble(-3.0, 3.0);
+                Add(lisaase);
             }
         }
     }
@@ -519,23 +519,22 @@ public class Peli : PhysicsGame
 
     private void AmmusOsuu(PhysicsObject ammus, PhysicsObject kohde)
     {
-        string ammusekp1 = ammus.Tag.ToString();
-        string kohdeep1 = kohde.Tag.ToString();
+        string ammuksenTagi = ammus.Tag.ToString();
+        string kohteenTagi = kohde.Tag.ToString();
         // Tags are compared by character position: index 4 is the owner digit in
         // "alus1..."/"alus2..." shot tags, so a shot never hits its own ship or its own shots. Any
         // new tag shorter than five characters would throw here.
-        if (kohde.Tag.ToString() != "galaksi" && ammusekp1[4] != kohdeep1[4] && kohde.Tag.ToString() != "ajopiste") //Lisätty tarkistus mitä ampuja ampuu, jotta ammukset eivät osu saman pelaajan kohteisiin.
+        if (kohde.Tag.ToString() != "galaksi" && ammuksenTagi[4] != kohteenTagi[4] && kohde.Tag.ToString() != "ajopiste") //Lisätty tarkistus mitä ampuja ampuu, jotta ammukset eivät osu saman pelaajan kohteisiin.
         {
-            string ammus2 = ammus.Tag.ToString();
             // Index 5 is 's' only for tags built as "alus1special"/"alus2special"; plain shots are
             // "alus1ammus"/"alus2ammus" and have 'a' there.
-            if (ammus2[5] == 's')
+            if (ammuksenTagi[5] == 's')
             {
-                if (ammus2[4] == '2')
+                if (ammuksenTagi[4] == '2')
                 {
                     Rajaytap2Special(ammus);
                 }
-                else if (ammus2[4] == '1')
+                else if (ammuksenTagi[4] == '1')
                 {
                     Rajaytap1Special(ammus);
                 }
@@ -547,14 +546,13 @@ public class Peli : PhysicsGame
                 Add(rajahdys);
             }
 
-            string osunutkohde = kohde.Tag.ToString();
             //Ammus tuhoutuu kun se osuu johonkin muuhun kuin galaksiin.
-            if (osunutkohde[1] == 's')
+            if (kohteenTagi[1] == 's')
             {
                 // The asteroid's remaining hit points are stored as the single digit at index 9 of
                 // its tag, so they start at 9 and can never exceed 9.
-                double asteroidinkoko = Char.GetNumericValue(osunutkohde[9]);
-                if (ammus2[5] == 's')
+                double asteroidinkoko = Char.GetNumericValue(kohteenTagi[9]);
+                if (ammuksenTagi[5] == 's')
                 {
                     // A special subtracts a third of its width, truncated. For example, a special
                     // 30 wide removes 10 points and breaks any asteroid in one hit.
@@ -574,12 +572,9 @@ public class Peli : PhysicsGame
                 }
                 else
                 {
-                    string nimenloppuosa = "asteroidi";
-                    string teksti2 = asteroidinkoko.ToString();
                     // Only the first character of the number is kept. The value here is between 1
                     // and 8, so it is always a single digit.
-                    nimenloppuosa = nimenloppuosa + teksti2[0];
-                    kohde.Tag = nimenloppuosa;
+                    kohde.Tag = "asteroidi" + asteroidinkoko.ToString()[0];
                 }
             }
             if (kohde.Tag.ToString() == "alus2")
@@ -603,17 +598,17 @@ public class Peli : PhysicsGame
         // 'm' at index 8 and do no damage here.
         if (kohde.Tag.ToString().Length > 8)
         {
-            string kohdeep2 = kohde.Tag.ToString();
+            string kohteenTagi = kohde.Tag.ToString();
             if (alus.Tag.ToString() == "alus2")
             {
-                if (kohdeep2[8] == 'i')
+                if (kohteenTagi[8] == 'i')
                 {
                     p2healthmittari.Value -= 1;
                 }
             }
             else if (alus.Tag.ToString() == "alus1")
             {
-                if (kohdeep2[8] == 'i')
+                if (kohteenTagi[8] == 'i')
                 {
                     p1healthmittari.Value -= 1;
                 }
@@ -768,10 +763,10 @@ public class Peli : PhysicsGame
 
     private void ReunaanOsuu(PhysicsObject reuna, PhysicsObject osuja)
     {
-        string osujaep1 = osuja.Tag.ToString();
+        string osujanTagi = osuja.Tag.ToString();
         // Asteroids are skipped because AsteroidiOsuu moves them by their own width, so large ones
         // are not left overlapping the opposite edge.
-        if (osujaep1[1]!='s') //Asteroidit siirretään omassa käsittelijässään.
+        if (osujanTagi[1]!='s') //Asteroidit siirretään omassa käsittelijässään.
         {
             if (reuna.Tag.ToString() == "ylareuna")
             {
@@ -993,10 +988,10 @@ public class Peli : PhysicsGame
 
     void TuhoaAlus(PhysicsObject alus)
     {
-        Explosion t = new Explosion(250);
-        t.X = alus.X;
-        t.Y = alus.Y;
-        Add(t);
+        Explosion rajahdys = new Explosion(250);
+        rajahdys.X = alus.X;
+        rajahdys.Y = alus.Y;
+        Add(rajahdys);
 
         for (int i = 0; i < partikkelit; i++)
         {
