@@ -414,11 +414,11 @@ public class HardMode : PhysicsGame
 			return false;
 		}
 
-		string[] testisolut = tasoLista[tasoNr];
+		string[] taso = tasoLista[tasoNr];
 
         // Each character is one tile; TileMap maps the row count to height and the widest row to
         // width, so taso1's single 11-character row widens that whole map by one column.
-        TileMap ruudukko = TileMap.FromStringArray(testisolut);
+        TileMap ruudukko = TileMap.FromStringArray(taso);
 		ruudukko['n'] = LuoNelio;
 
 		// Tile size must match LuoNelio's 100x50 so neighbouring blocks touch without overlap; a
@@ -509,7 +509,7 @@ public class HardMode : PhysicsGame
     void LuoKontrollit()
     {
         Accelerometer.Calibration = AccelerometerCalibration.Automatic;
-        Accelerometer.ListenAnalog(AccelerometerSensitivity.Low, llulz, "Tekee jotain");
+        Accelerometer.ListenAnalog(AccelerometerSensitivity.Low, LiikutaHahmoa, "Tekee jotain");
 
         TouchPanel.Listen(ButtonState.Pressed, AloitaPeli, null);
 
@@ -517,11 +517,11 @@ public class HardMode : PhysicsGame
         Keyboard.Listen(Key.Escape, ButtonState.Pressed, ConfirmExit, "Lopeta peli");
     }
 
-    private void llulz(AnalogState ss)
+    private void LiikutaHahmoa(AnalogState kallistus)
     {
         // Position is set directly from the tilt rather than applying a force, so X follows the
         // device angle each reading; a full tilt of 1.0 puts the character at X = 500.
-        hahmo.X = ss.StateVector.X * 500;
+        hahmo.X = kallistus.StateVector.X * 500;
     }
 
     protected override void Update(Time gameTime)
