@@ -627,7 +627,7 @@ public class FallDown : PhysicsGame
     private void TeePeliPallo()
     {
         pallo = new PhysicsObject(KORKEUS, KORKEUS, Shape.Circle);
-        pallo.Mass = 2;
+        pallo.Mass = PallonMassa;
         pallo.Image = pallonKuva;
         this.Add(pallo);
         pallo.KineticFriction = 0.1;
